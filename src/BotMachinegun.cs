@@ -38,10 +38,10 @@ public class BotMachinegun : MonoBehaviour
       return;
     this.readyToFire = false;
     this.timer = 0.0f;
-    // Float Random.Range includes both ends, so fireSpread 5 gives a pitch offset from -5 to 6
+    // Float Random.Range includes both ends, so fireSpread 5 gives a pitch offset from -5 to 5
     // degrees.
-    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
-    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
+    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
+    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     Vector3 position;
     if ((bool) (UnityEngine.Object) this.shotPoint)
     {

@@ -49,9 +49,9 @@ public class Machinegun : MonoBehaviour
       return;
     this.readyToFire = false;
     this.timer = 0.0f;
-    // Float Random.Range includes both ends: fireSpread 2 gives offsets from -2 to 3 degrees.
-    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
-    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
+    // Float Random.Range includes both ends: fireSpread 2 gives offsets from -2 to 2 degrees.
+    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
+    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     Vector3 position;
     if ((bool) (UnityEngine.Object) this.shotPoint)
     {

@@ -50,8 +50,8 @@ public class Machinegun2 : MonoBehaviour
       return;
     this.readyToFire = false;
     this.timer = 0.0f;
-    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
-    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
+    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
+    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     Vector3 position;
     if ((bool) (UnityEngine.Object) this.shotPoint)
     {

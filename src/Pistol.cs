@@ -42,9 +42,9 @@ public class Pistol : MonoBehaviour
       return;
     this.readyToFire = false;
     this.timer = 0.0f;
-    // Both ends are included: fireSpread 1 gives pitch and yaw offsets from -1 to 2 degrees.
-    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
-    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
+    // Both ends are included: fireSpread 1 gives pitch and yaw offsets from -1 to 1 degrees.
+    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
+    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     Vector3 position;
     if ((bool) (UnityEngine.Object) this.shotPoint)
     {

@@ -45,10 +45,10 @@ public class Shotgun : MonoBehaviour
     this.timer = 0.0f;
     for (int index = 0; index < this.bulletsPerShot; ++index)
     {
-      float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
-      // Yaw spread is twice the pitch spread: fireSpread 3 gives yaw from -6 to 7 and pitch from
-      // -3 to 4 degrees.
-      float spreadY = UnityEngine.Random.Range(-this.fireSpread * 2f, this.fireSpread * 2f + 1f);
+      float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
+      // Yaw spread is twice the pitch spread: fireSpread 3 gives yaw from -6 to 6 and pitch from
+      // -3 to 3 degrees.
+      float spreadY = UnityEngine.Random.Range(-this.fireSpread * 2f, this.fireSpread * 2f);
       Vector3 position;
       if ((bool) (UnityEngine.Object) this.shotPoint)
       {

@@ -64,6 +64,8 @@ public class Staff : MonoBehaviour
       this.bullet.transform.parent = (Transform) null;
       this.bullet.GetComponent<MagicBall>().Shot();
       this.bullet.rigidbody.AddForce(this.bullet.transform.forward * this.fireForce, ForceMode.Impulse);
+      // Launched, the orb is no longer held, so a later release can't launch it again.
+      this.bullet = (GameObject) null;
       if (this.shotClips.Length <= 0)
         return;
       AudioClip audioClip = this.shotClips[UnityEngine.Random.Range(0, this.shotClips.Length)];
@@ -78,8 +80,8 @@ public class Staff : MonoBehaviour
     // readyToFire is not cleared here, so the cooldown starts only at release.
     if (!this.readyToFire)
       return;
-    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
-    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread + 1f);
+    float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
+    float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     Vector3 position;
     if ((bool) (UnityEngine.Object) this.shotPoint)
     {
