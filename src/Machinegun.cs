@@ -67,7 +67,7 @@ public class Machinegun : MonoBehaviour
     GameObject bullet = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.bulletPrefab, position, rotation);
     bullet.rigidbody.AddForce(bullet.transform.forward * this.fireForce, ForceMode.Impulse);
     if (this.shotFlash)
-      UnityEngine.Object.Destroy((UnityEngine.Object) (UnityEngine.Object.Instantiate((UnityEngine.Object) this.flash, this.shotPoint.position, Quaternion.identity) as GameObject), 0.02f);
+      UnityEngine.Object.Destroy((UnityEngine.Object) (UnityEngine.Object.Instantiate((UnityEngine.Object) this.flash, position, Quaternion.identity) as GameObject), 0.02f);
     if (this.shotClips.Length <= 0)
       return;
     AudioClip audioClip = this.shotClips[UnityEngine.Random.Range(0, this.shotClips.Length)];

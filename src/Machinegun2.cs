@@ -67,7 +67,7 @@ public class Machinegun2 : MonoBehaviour
     bullet.rigidbody.AddForce(bullet.transform.forward * this.fireForce, ForceMode.Impulse);
     // The flash object lives only 0.02 seconds, about one frame at 50 fps.
     if (this.shotFlash)
-      UnityEngine.Object.Destroy((UnityEngine.Object) (UnityEngine.Object.Instantiate((UnityEngine.Object) this.flash, this.shotPoint.position, Quaternion.identity) as GameObject), 0.02f);
+      UnityEngine.Object.Destroy((UnityEngine.Object) (UnityEngine.Object.Instantiate((UnityEngine.Object) this.flash, position, Quaternion.identity) as GameObject), 0.02f);
     // An empty clip list or a null entry only skips the sound; the bullet is already out.
     if (this.shotClips.Length <= 0)
       return;

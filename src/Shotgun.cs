@@ -63,7 +63,7 @@ public class Shotgun : MonoBehaviour
       GameObject bullet = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.bulletPrefab, position, rotation);
       bullet.rigidbody.AddForce(bullet.transform.forward * this.fireForce, ForceMode.Impulse);
       if (this.shotFlash)
-        UnityEngine.Object.Destroy((UnityEngine.Object) (UnityEngine.Object.Instantiate((UnityEngine.Object) this.flash, this.shotPoint.position, Quaternion.identity) as GameObject), 0.02f);
+        UnityEngine.Object.Destroy((UnityEngine.Object) (UnityEngine.Object.Instantiate((UnityEngine.Object) this.flash, position, Quaternion.identity) as GameObject), 0.02f);
       // Every pellet plays its own random clip and spawns its own flash.
       if (this.shotClips.Length > 0)
       {

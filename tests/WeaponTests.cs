@@ -50,8 +50,17 @@ public class WeaponTests
   public void ShotgunFiresAVolleyUnderOneCooldown()
   {
     Host host = new Host("Shotgun");
+    Shotgun shotgun = (Shotgun) host.weapon;
     WeaponTests.Run(host, "...X.X");
-    Assert.Equal(((Shotgun) host.weapon).bulletsPerShot, WeaponTests.Spawned("Bullet(Clone)").Length);
+    Assert.Equal(shotgun.bulletsPerShot, WeaponTests.Spawned("Bullet(Clone)").Length);
+    // With no shot point the whole volley and its flashes come out at the fallback point.
+    shotgun.shotPoint = null;
+    WeaponTests.Run(host, ".X");
+    Assert.Equal(shotgun.bulletsPerShot * 2, WeaponTests.Spawned("Bullet(Clone)").Length);
+    GameObject[] flashes = WeaponTests.Spawned("Flash(Clone)");
+    Assert.Equal(shotgun.bulletsPerShot, flashes.Length);
+    Transform gun = shotgun.transform;
+    WeaponTests.AssertNear(gun.position + gun.forward + gun.right - gun.up, flashes[0].transform.position);
   }
 
   [Theory]
