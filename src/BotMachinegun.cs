@@ -43,7 +43,7 @@ public class BotMachinegun : MonoBehaviour
     float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     Vector3 position;
-    if ((bool) (UnityEngine.Object) this.shotPoint)
+    if (this.shotPoint)
     {
       position = this.shotPoint.position;
     }
@@ -55,12 +55,12 @@ public class BotMachinegun : MonoBehaviour
       position = tform.position + tform.forward + tform.right - tform.up;
     }
     Quaternion rotation = Quaternion.Euler(this.tform.eulerAngles.x + spreadX, this.tform.eulerAngles.y + spreadY, 0.0f);
-    GameObject bullet = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.bulletPrefab, position, rotation);
+    GameObject bullet = (GameObject) UnityEngine.Object.Instantiate(this.bulletPrefab, position, rotation);
     bullet.rigidbody.AddForce(bullet.transform.forward * this.fireForce, ForceMode.Impulse);
     if (this.shotClips.Length <= 0)
       return;
     AudioClip audioClip = this.shotClips[UnityEngine.Random.Range(0, this.shotClips.Length)];
-    if (!(bool) (UnityEngine.Object) audioClip)
+    if (!audioClip)
       return;
     this.audio.PlayOneShot(audioClip);
   }

@@ -53,7 +53,7 @@ public class Machinegun : MonoBehaviour
     float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     Vector3 position;
-    if ((bool) (UnityEngine.Object) this.shotPoint)
+    if (this.shotPoint)
     {
       position = this.shotPoint.position;
     }
@@ -64,14 +64,14 @@ public class Machinegun : MonoBehaviour
     }
     // Roll is forced to zero; only pitch and yaw follow the gun.
     Quaternion rotation = Quaternion.Euler(this.tform.eulerAngles.x + spreadX, this.tform.eulerAngles.y + spreadY, 0.0f);
-    GameObject bullet = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.bulletPrefab, position, rotation);
+    GameObject bullet = (GameObject) UnityEngine.Object.Instantiate(this.bulletPrefab, position, rotation);
     bullet.rigidbody.AddForce(bullet.transform.forward * this.fireForce, ForceMode.Impulse);
     if (this.shotFlash)
-      UnityEngine.Object.Destroy((UnityEngine.Object) (UnityEngine.Object.Instantiate((UnityEngine.Object) this.flash, position, Quaternion.identity) as GameObject), 0.02f);
+      UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(this.flash, position, Quaternion.identity), 0.02f);
     if (this.shotClips.Length <= 0)
       return;
     AudioClip audioClip = this.shotClips[UnityEngine.Random.Range(0, this.shotClips.Length)];
-    if (!(bool) (UnityEngine.Object) audioClip)
+    if (!audioClip)
       return;
     SoundPlayer.PlaySound(audioClip.name);
   }

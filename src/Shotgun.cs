@@ -50,7 +50,7 @@ public class Shotgun : MonoBehaviour
       // -3 to 3 degrees.
       float spreadY = UnityEngine.Random.Range(-this.fireSpread * 2f, this.fireSpread * 2f);
       Vector3 position;
-      if ((bool) (UnityEngine.Object) this.shotPoint)
+      if (this.shotPoint)
       {
         position = this.shotPoint.position;
       }
@@ -60,15 +60,15 @@ public class Shotgun : MonoBehaviour
         position = tform.position + tform.forward + tform.right - tform.up;
       }
       Quaternion rotation = Quaternion.Euler(this.tform.eulerAngles.x + spreadX, this.tform.eulerAngles.y + spreadY, this.tform.eulerAngles.z);
-      GameObject bullet = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.bulletPrefab, position, rotation);
+      GameObject bullet = (GameObject) UnityEngine.Object.Instantiate(this.bulletPrefab, position, rotation);
       bullet.rigidbody.AddForce(bullet.transform.forward * this.fireForce, ForceMode.Impulse);
       if (this.shotFlash)
-        UnityEngine.Object.Destroy((UnityEngine.Object) (UnityEngine.Object.Instantiate((UnityEngine.Object) this.flash, position, Quaternion.identity) as GameObject), 0.02f);
+        UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(this.flash, position, Quaternion.identity), 0.02f);
       // Every pellet plays its own random clip and spawns its own flash.
       if (this.shotClips.Length > 0)
       {
         AudioClip audioClip = this.shotClips[UnityEngine.Random.Range(0, this.shotClips.Length)];
-        if ((bool) (UnityEngine.Object) audioClip)
+        if (audioClip)
           this.audio.PlayOneShot(audioClip);
       }
     }

@@ -58,18 +58,18 @@ public class Staff : MonoBehaviour
     this.readyToFire = false;
     this.timer = 0.0f;
     // Readiness and the timer are spent even when no orb is held.
-    if ((bool) (UnityEngine.Object) this.bullet)
+    if (this.bullet)
     {
       // Detached before launch so the orb no longer moves with the staff's transform.
-      this.bullet.transform.parent = (Transform) null;
+      this.bullet.transform.parent = null;
       this.bullet.GetComponent<MagicBall>().Shot();
       this.bullet.rigidbody.AddForce(this.bullet.transform.forward * this.fireForce, ForceMode.Impulse);
       // Launched, the orb is no longer held, so a later release can't launch it again.
-      this.bullet = (GameObject) null;
+      this.bullet = null;
       if (this.shotClips.Length <= 0)
         return;
       AudioClip audioClip = this.shotClips[UnityEngine.Random.Range(0, this.shotClips.Length)];
-      if (!(bool) (UnityEngine.Object) audioClip)
+      if (!audioClip)
         return;
       this.audio.PlayOneShot(audioClip);
     }
@@ -83,7 +83,7 @@ public class Staff : MonoBehaviour
     float spreadX = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     float spreadY = UnityEngine.Random.Range(-this.fireSpread, this.fireSpread);
     Vector3 position;
-    if ((bool) (UnityEngine.Object) this.shotPoint)
+    if (this.shotPoint)
     {
       position = this.shotPoint.position;
     }
@@ -93,7 +93,7 @@ public class Staff : MonoBehaviour
       position = tform.position + tform.forward + tform.right - tform.up;
     }
     Quaternion rotation = Quaternion.Euler(this.tform.eulerAngles.x + spreadX, this.tform.eulerAngles.y + spreadY, this.tform.eulerAngles.z);
-    this.bullet = UnityEngine.Object.Instantiate((UnityEngine.Object) this.bulletPrefab, position, rotation) as GameObject;
+    this.bullet = UnityEngine.Object.Instantiate(this.bulletPrefab, position, rotation) as GameObject;
     // Parented while charging so the orb moves with the shot point.
     this.bullet.transform.parent = this.shotPoint;
   }
